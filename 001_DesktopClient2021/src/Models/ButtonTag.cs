@@ -1,0 +1,6 @@
+namespace DesktopClient2021.Models
+{
+    public class ButtonTag
+    {
+    }
+}
