@@ -153,6 +153,26 @@ namespace Plugin
 
         }
 
+        protected void PerformScreenpop()
+        {
+            OnPerformScreenpop.Invoke(this, EventArgs.Empty);
+        }
+
+        protected void ShowNotification(string aHeader, string aBody, uint aFlags)
+        {
+            OnShowNotification.Invoke(this, new PluginNotificationEventArgs { Header = aHeader, Body = aBody, Flags = aFlags });
+        }
+
+        protected void StateChanged()
+        {
+            OnStateChanged.Invoke(this, EventArgs.Empty);
+        }
+
+        protected void UserSettingsChanged()
+        {
+            OnUserSettingsChanged.Invoke(this, EventArgs.Empty);
+        }
+
         protected virtual string GetNumberName(string aNumber)
         {
             return "";
