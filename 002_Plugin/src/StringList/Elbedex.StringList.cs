@@ -84,9 +84,9 @@ namespace StringList
                     {
                         lString = '\"' + lString + '\"';
                     }
-                    // The delimiter goes only between entries, so an empty first entry adds no
-                    // leading comma; only a single empty entry gets the quoted form above.
-                    if (lResultString != "")
+                    // The delimiter goes before every entry after the first, so an empty entry
+                    // keeps its place; only a single empty entry gets the quoted form above.
+                    if (i > 0)
                     {
                         lResultString += mDelimiter;
                     }
@@ -160,12 +160,11 @@ namespace StringList
                                 if (aValue[lIndex] == mQuoteChar)
                                 {
                                     // A quote that is last in the text, or not followed by another
-                                    // quote, closes the entry.
+                                    // quote, closes the entry; the finally block steps past it.
                                     if (lIndex == (aValue.Length - 1) || (aValue[lIndex + 1] != this.mQuoteChar))
                                     {
 
                                         Add(sBuffer);
-                                        lIndex++;
                                         break;
                                     }
                                     else
@@ -194,27 +193,27 @@ namespace StringList
                             {
                                 int lWord = aValue[lIndex];
 
-                                // The last char of the text ends an unquoted entry and is kept in
-                                // it; for example "a,b" gives b from the final branch.
-                                if (lIndex == (aValue.Length - 1))
-                                {
-                                    Add(aValue.Substring(lIndex_SubString, lIndex - lIndex_SubString + 1));
-                                    break;
-                                }
-                                else if (lWord == '\0' || lWord == this.mDelimiter || (!this.mStrictDelimiter && (lWord < ' ')))
+                                if (lWord == '\0' || lWord == this.mDelimiter || (!this.mStrictDelimiter && (lWord < ' ')))
                                 {
                                     // The terminator is left out of the entry; the finally block
-                                    // then steps past it.
+                                    // then steps past it, but leaves a delimiter for the check below.
                                     Add(aValue.Substring(lIndex_SubString, lIndex - lIndex_SubString));
 
                                     break;
 
 
                                 }
+                                else if (lIndex == (aValue.Length - 1))
+                                {
+                                    // The last char of the text ends an unquoted entry and is kept in
+                                    // it; for example "a,b" gives b from this branch.
+                                    Add(aValue.Substring(lIndex_SubString, lIndex - lIndex_SubString + 1));
+                                    break;
+                                }
                             }
                             finally
                             {
-                                lIndex++;
+                                if (aValue[lIndex] != mDelimiter) lIndex++;
                             }
                         }
 
@@ -237,8 +236,8 @@ namespace StringList
                     {
                         lIndex++;
 
-                        // A NUL right after a delimiter adds an empty entry.
-                        if (lIndex < aValue.Length && aValue[lIndex] == '\0') Add("");
+                        // The end of the text, or a NUL, right after a delimiter adds an empty entry.
+                        if (lIndex == aValue.Length || aValue[lIndex] == '\0') Add("");
 
                         if (!mStrictDelimiter)
                         {
