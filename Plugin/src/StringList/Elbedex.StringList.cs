@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text;
 
 namespace StringList
@@ -98,7 +97,7 @@ namespace StringList
 
         protected int GetCount()
         {
-            return mList.Count();
+            return mList.Count;
         }
 
         protected string GetText()
@@ -151,7 +150,7 @@ namespace StringList
                     {
                         lIndex++;
 
-                        string sBuffer = "";
+                        string lBuffer = "";
 
                         while (lIndex < aValue.Length)
                         {
@@ -164,20 +163,20 @@ namespace StringList
                                     if (lIndex == (aValue.Length - 1) || (aValue[lIndex + 1] != this.mQuoteChar))
                                     {
 
-                                        Add(sBuffer);
+                                        Add(lBuffer);
                                         break;
                                     }
                                     else
                                     {
                                         // First quote of a doubled pair is kept; the finally block
                                         // then steps past the second one.
-                                        sBuffer = sBuffer + aValue[lIndex];
+                                        lBuffer = lBuffer + aValue[lIndex];
                                         lIndex++;
                                     }
                                 }
                                 else
                                 {
-                                    sBuffer = sBuffer + aValue[lIndex];
+                                    lBuffer = lBuffer + aValue[lIndex];
                                 }
                             }
                             finally { lIndex++; }
@@ -185,19 +184,19 @@ namespace StringList
                     }
                     else
                     {
-                        int lIndex_SubString = lIndex;
+                        int lStart = lIndex;
 
                         while (lIndex < aValue.Length)
                         {
                             try
                             {
-                                int lWord = aValue[lIndex];
+                                char lChar = aValue[lIndex];
 
-                                if (lWord == '\0' || lWord == this.mDelimiter || (!this.mStrictDelimiter && (lWord < ' ')))
+                                if (lChar == '\0' || lChar == this.mDelimiter || (!this.mStrictDelimiter && (lChar < ' ')))
                                 {
                                     // The terminator is left out of the entry; the finally block
                                     // then steps past it, but leaves a delimiter for the check below.
-                                    Add(aValue.Substring(lIndex_SubString, lIndex - lIndex_SubString));
+                                    Add(aValue.Substring(lStart, lIndex - lStart));
 
                                     break;
 
@@ -207,7 +206,7 @@ namespace StringList
                                 {
                                     // The last char of the text ends an unquoted entry and is kept in
                                     // it; for example "a,b" gives b from this branch.
-                                    Add(aValue.Substring(lIndex_SubString, lIndex - lIndex_SubString + 1));
+                                    Add(aValue.Substring(lStart, lIndex - lStart + 1));
                                     break;
                                 }
                             }
@@ -333,7 +332,7 @@ namespace StringList
         /// </summary>
         public int IndexOfName(string aName)
         {
-            string lUpperName = aName.ToLower();
+            string lLowerName = aName.ToLower();
             for (int i = 0; i < mList.Count; i++)
             {
                 string lString = Get(i).ToLower();
@@ -341,7 +340,7 @@ namespace StringList
                 int lPosition = lString.IndexOf(mNameValueSeparator);
                 if (lPosition > 0)
                 {
-                    if (lString.Substring(0, lPosition) == lUpperName)
+                    if (lString.Substring(0, lPosition) == lLowerName)
                     {
                         return i;
                     }
