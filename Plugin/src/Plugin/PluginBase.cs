@@ -186,8 +186,7 @@ namespace Plugin
         {
             foreach (KeyValuePair<string, object> keyValuePair in aClientSettings)
             {
-                string str = keyValuePair.Key;
-                SetClientInfo(str, (string)(dynamic)keyValuePair.Value);
+                SetClientInfo(keyValuePair.Key, (string)(dynamic)keyValuePair.Value);
             }
         }
 
@@ -197,12 +196,12 @@ namespace Plugin
         /// </summary>
         protected Dictionary<string, object> GetUserSettings()
         {
-            Dictionary<string, object> newDic = new Dictionary<string, object>();
+            Dictionary<string, object> lUserSettings = new Dictionary<string, object>();
             foreach (KeyValuePair<string, object> keyValuePair in mUserSettings)
             {
-                newDic[keyValuePair.Key] = keyValuePair.Value;
+                lUserSettings[keyValuePair.Key] = keyValuePair.Value;
             }
-            return newDic;
+            return lUserSettings;
         }
 
         /// <summary>
